@@ -1,0 +1,13 @@
+/*
+ * The kinds of work in progress that the view can report.
+ */
+namespace InstallerUi.View
+{
+    internal enum InstallState
+    {
+        Installing,
+        Uninstalling,
+        Repairing,
+        Downloading
+    }
+}
