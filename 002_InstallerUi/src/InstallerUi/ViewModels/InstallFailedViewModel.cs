@@ -43,6 +43,7 @@ namespace InstallerUI.ViewModels
         /// Constructor.
         /// </summary>
         /// <param name="container">Composition Container.</param>
+        [ImportingConstructor]
         public InstallFailedViewModel(CompositionContainer container)
             : base(container)
         {

@@ -91,6 +91,7 @@ namespace InstallerUI.ViewModels
         /// Constructor.
         /// </summary>
         /// <param name="container">Composition Container.</param>
+        [ImportingConstructor]
         public InstallProgressViewModel(CompositionContainer container)
             : base(container)
         {

@@ -18,6 +18,7 @@ using System.Windows;
 using System.Xml;
 using System.Xml.XPath;
 using InstallerUI.Model;
+using InstallerUi.Bootstrapper;
 using InstallerUI.Resources;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
@@ -456,6 +457,8 @@ namespace InstallerUI.ViewModels
                 _model.ErrorString += ea.ErrorMessage + "\r\n";
             };
 
+            SetupEventHandlersForLogging();
+
             // Built last; detection and execute handlers that look up display names only fire
             // after construction.
             BuildPackageIDToDisplayNameMap();
@@ -893,6 +896,7 @@ namespace InstallerUI.ViewModels
                                     if (!syschecker.CheckSystem(productConstraints))
                                     {
                                         _container.GetExport<SystemCheckerViewModel>().Value.Messages = syschecker.SystemCheckMessages();
+                                        ViewModel = _container.GetExport<SystemCheckerViewModel>().Value;
                                     }
                                     else
                                     {
@@ -909,6 +913,7 @@ namespace InstallerUI.ViewModels
                                     List<SystemCheckMessage> messageList = new List<SystemCheckMessage>();
                                     messageList.Add(new SystemCheckerHarness.SystemCheckMessage(SystemCheckMessage.SysCheckMessageType.Warning, "Unable to verify if your system meets the minium requirments to run this software."));
                                     v.Messages = messageList;
+                                    ViewModel = v;
                                 }
                             }
                         }

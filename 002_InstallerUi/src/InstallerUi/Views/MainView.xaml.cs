@@ -44,7 +44,7 @@ namespace InstallerUI.Views
         /// <param name="viewModel">The attached ViewModel..</param>
         /// <param name="engine">Engine from the bootstrapper</param>
         [ImportingConstructor]
-        public MainView(MainViewModel viewModel, Engine engine)
+        public MainView(ViewModels.MainViewModel viewModel, Engine engine)
         {
             // Loaded removes the bootstrapper splash once the window is shown; Closed ends this
             // thread's dispatcher loop, so closing the window ends the UI thread.

@@ -3,12 +3,13 @@
  */
 namespace InstallerUi.Bootstrapper
 {
-    public enum InstallationStatus
+    public enum InstallationState
     {
         Initializing,
         DetectedAbsent,
         DetectedPresent,
         DetectedNewer,
+        DetectedUpdate,
         Applying,
         Applied,
         Failed,
