@@ -31,8 +31,6 @@ namespace InstallerUi.Bootstrapper
         protected override void Run()
         {
             Engine.Log(LogLevel.Verbose, "Launching Custom UI");
-            BootstrapperDispatcher = Dispatcher.CurrentDispatcher;
-
             var container = CreateContainer();
             var window = container.GetExportedValue<Window>("MainView");
             window.DataContext = container.GetExportedValue<MainViewModel>();
@@ -62,11 +60,13 @@ namespace InstallerUi.Bootstrapper
         }
 
         /// <summary>
-        /// The wizard's parts come from this assembly; the bootstrapper, its engine and the
-        /// container itself are handed in as exports for their importing constructors.
+        /// Records the UI thread's dispatcher and composes the wizard: its parts come from this
+        /// assembly, and the bootstrapper, its engine and the container itself are handed in as
+        /// exports for their importing constructors.
         /// </summary>
         internal CompositionContainer CreateContainer()
         {
+            BootstrapperDispatcher = Dispatcher.CurrentDispatcher;
             var container = new CompositionContainer(new AssemblyCatalog(typeof(InstallerUIBootstrapper).Assembly));
             container.ComposeExportedValue(this);
             container.ComposeExportedValue<IUIInteractionService>(this);

@@ -1,0 +1,148 @@
+/*
+ * The wizard's engine handling, driven through the engine stand-in as the engine drives it. The
+ * screens hold WPF types and cannot load under Mono, so the tests stay with what MainViewModel
+ * does itself.
+ */
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using BurnEngine;
+using InstallerUi.Bootstrapper;
+using InstallerUI.Model;
+using InstallerUI.ViewModels;
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace InstallerUI.Tests
+{
+    using MainViewModel = InstallerUI.ViewModels.MainViewModel;
+
+    public class WizardTests
+    {
+        private readonly EngineStandIn engine = new EngineStandIn();
+        private IBootstrapperApplication application;
+        private MainViewModel wizard;
+
+        /// <summary>
+        /// Created from BootstrapperCore.config as the engine's host does; the view model gets what
+        /// the program's container hands its importing constructor.
+        /// </summary>
+        private void Start(Display display = Display.Full)
+        {
+            engine.SetString("WixBundleVersion", "24.1.0.0");
+            engine.SetString("ENABLEUPGRADE", "0");
+            engine.SetString("SUPPRESSAUCHECK", "0");
+            application = engine.CreateApplication(new BootstrapperApplicationFactory(), LaunchAction.Install, display);
+            var bootstrapper = (InstallerUIBootstrapper)application;
+            wizard = new MainViewModel(bootstrapper, bootstrapper.Engine, bootstrapper.CreateContainer());
+        }
+
+        [Theory]
+        [InlineData(Display.Full, @"D:\Apps\Ledger")]
+        [InlineData(Display.Passive, null)]
+        public void InstallPlanTakesTheChosenFolderOnlyInFullUI(Display display, string expectedFolder)
+        {
+            Start(display);
+            wizard.Install(new Model.Model { InstallFolder = @"D:\Apps\Ledger", EnableUpgrade = true });
+            Assert.Equal(expectedFolder, engine["INSTALLDIR"]);
+            Assert.Equal("1", engine["ENABLEUPGRADE"]);
+            Assert.Null(engine["DataServiceOnly"]);
+            Assert.Equal("Plan Install", engine.Calls.Last());
+        }
+
+        [Fact]
+        public void DataServiceOnlyInstallSetsTheFlagAndNoFolder()
+        {
+            Start();
+            wizard.Install(new Model.Model { Application = InstallApplication.DATASERVICE, InstallFolder = @"D:\Apps\Ledger", EnableUpgrade = true });
+            Assert.Equal("1", engine["DataServiceOnly"]);
+            Assert.Null(engine["INSTALLDIR"]);
+            Assert.Equal("0", engine["ENABLEUPGRADE"]);
+            Assert.Equal("Plan Install", engine.Calls.Last());
+        }
+
+        [Fact]
+        public void UninstallAndRepairPlanTheirActions()
+        {
+            Start();
+            var model = new Model.Model();
+            wizard.Uninstall(model);
+            Assert.Equal("Plan Uninstall", engine.Calls.Last());
+            wizard.Repair(model);
+            Assert.Equal("Plan Repair", engine.Calls.Last());
+            Assert.Null(engine["DataServiceOnly"]);
+        }
+
+        [Fact]
+        public void OnlyASuccessfulPlanIsApplied()
+        {
+            Start();
+            application.OnPlanComplete(unchecked((int)0x80070643));
+            Assert.DoesNotContain("Apply", engine.Calls);
+            application.OnPlanComplete(0);
+            Assert.Equal("Apply", engine.Calls.Last());
+        }
+
+        [Fact]
+        public void ChosenFolderOfAnEarlierVersionSetsUpgradeVersion()
+        {
+            Start();
+            for (int v = 16; v <= 23; v++)
+                engine.SetString($"AccountsV{v}", "0");
+            var model = new Model.Model();
+            MainViewModel.GetDefaultFolders(ref model);
+            engine.SetString("AccountsV20", "1");
+            engine.SetString("AccountsV20Location", @"C:\Elsewhere\");
+
+            Assert.False(wizard.DoesSelectedInstallFolderContainPreviousVersion());
+            Assert.Null(engine["UPGRADEVERSION"]);
+
+            engine.SetString("AccountsV20Location", model.InstallFolder.ToUpper() + @"\");
+            Assert.True(wizard.DoesSelectedInstallFolderContainPreviousVersion());
+            Assert.Equal(20L, engine["UPGRADEVERSION"]);
+        }
+
+        [Fact]
+        public void PackagesShowTheirDisplayNames()
+        {
+            Start();
+            Assert.Equal("Client", wizard.GetDisplayNameFromPackageID("AccountsCurrentBuild"));
+            Assert.Equal("UnknownPackage", wizard.GetDisplayNameFromPackageID("UnknownPackage"));
+        }
+
+        [Theory]
+        [InlineData(true, Result.Ignore)]
+        [InlineData(false, Result.Retry)]
+        public void FilesInUsePromptAnswersTheEngine(bool ignore, Result expected)
+        {
+            Start();
+            Result result = Result.None;
+            var engineThread = new Thread(() => result = application.OnExecuteFilesInUse("AccountsCurrentBuild", 2, new[] { "1234", "Ledger" }));
+            engineThread.Start();
+            Assert.True(SpinWait.SpinUntil(() => wizard.FilesInUseVisible, 5000));
+            (ignore ? wizard.DialogIgnoreCommand : wizard.DialogRetryCommand).Execute(null);
+            Assert.True(engineThread.Join(5000));
+            Assert.Equal(expected, result);
+        }
+
+        [Fact]
+        public void RestartAskedForByTheUserIsAnsweredAtShutdown()
+        {
+            Start();
+            Assert.Equal(Result.None, application.OnShutdown());
+            wizard.RequestRestart();
+            Assert.Equal(Result.Restart, application.OnShutdown());
+        }
+
+        [Fact]
+        public void EngineEventsAreLogged()
+        {
+            Start();
+            application.OnDetectPackageBegin("AccountsCurrentBuild");
+            Assert.Contains(engine.LogLines, line => line.StartsWith("EVENT: DetectPackageBegin") && line.Contains("AccountsCurrentBuild"));
+        }
+    }
+}
