@@ -41,6 +41,28 @@ namespace InstallerUI.Tests
         }
 
         [Theory]
+        [InlineData(false, "1")]
+        [InlineData(true, null)]
+        public void DataServiceWithoutTheClientIsPlannedAsDataServiceOnly(bool bundleInstalled, string expected)
+        {
+            Start();
+            engine.SetString("CurrentDataService", "1");
+            application.OnDetectBegin(bundleInstalled, 2);
+            application.OnDetectPackageComplete("AccountsCurrentBuild", 0, PackageState.Absent);
+            Assert.Equal(expected, engine["DataServiceOnly"]);
+        }
+
+        [Fact]
+        public void DowngradeIsRefused()
+        {
+            Start(Display.None);
+            application.OnDetectRelatedBundle("{0C8A3F4E-5B1D-4E7A-9C2B-6D3E8F1A2B4C}", RelationType.Upgrade, "", true, 25L << 48, RelatedOperation.Downgrade);
+            application.OnDetectComplete(0);
+            Assert.True(wizard.Downgrade);
+            Assert.Contains("Sorry, we do not support downgrades.", engine.LogLines);
+        }
+
+        [Theory]
         [InlineData(Display.Full, @"D:\Apps\Ledger")]
         [InlineData(Display.Passive, null)]
         public void InstallPlanTakesTheChosenFolderOnlyInFullUI(Display display, string expectedFolder)

@@ -86,11 +86,12 @@ namespace InstallerUi.Bootstrapper
 
         public void RunOnUIThread(Action action)
         {
-            // Dispatcher.Invoke runs the action at once on the UI thread itself.
+            // Runs at once on the UI thread itself; from another thread it waits for the UI thread
+            // (the Invoke overload that Mono's WindowsBase also has).
             if (BootstrapperDispatcher.CheckAccess())
                 action();
             else
-                BootstrapperDispatcher.Invoke(action);
+                BootstrapperDispatcher.Invoke(DispatcherPriority.Send, action);
         }
 
         public IntPtr GetMainWindowHandle()
