@@ -6,6 +6,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using BurnEngine;
 using InstallerUi.Bootstrapper;
@@ -96,6 +97,14 @@ namespace InstallerUI.Tests
             wizard.Repair(model);
             Assert.Equal("Plan Repair", engine.Calls.Last());
             Assert.Null(engine["DataServiceOnly"]);
+
+            // The uninstall screen (WPF-bound, so not loadable here) marks the shared model of a
+            // data-service-only build before Repair; the test does the same.
+            var shared = (Model.Model)typeof(MainViewModel).GetField("_model", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(wizard);
+            shared.Application = InstallApplication.DATASERVICE;
+            wizard.Repair(shared);
+            Assert.Equal("1", engine["DataServiceOnly"]);
+            Assert.Equal("Plan Repair", engine.Calls.Last());
         }
 
         [Fact]
