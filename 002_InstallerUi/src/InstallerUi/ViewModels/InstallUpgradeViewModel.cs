@@ -53,7 +53,6 @@ namespace InstallerUI.ViewModels
             if (model != null)
             {
                 UpgradeFolder = model.UpgradeFolder;
-                UpgradeVersion = model.UpgradeVersion;
             }
         }
 
@@ -67,19 +66,6 @@ namespace InstallerUI.ViewModels
             set
             {
                 SetProperty(ref _upgradeFolder, value);
-            }
-        }
-
-        private int _upgradeVersion;
-        public int UpgradeVersion
-        {
-            get
-            {
-                return _upgradeVersion;
-            }
-            set
-            {
-                SetProperty(ref _upgradeVersion, value);
             }
         }
 
