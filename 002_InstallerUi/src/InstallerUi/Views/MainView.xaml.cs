@@ -71,6 +71,9 @@ namespace InstallerUI.Views
                 // The cast assumes the border sits directly in a Canvas. Example: canvas 600 wide
                 // and border 400 wide gives left 100, which centres it.
                 Canvas topCanvas = (Canvas)(thisCtrl.Parent);
+                // A border that was Collapsed has never been measured: lay it out first, so its
+                // ActualWidth and ActualHeight are its real size rather than 0.
+                if (thisCtrl.IsVisible) { thisCtrl.UpdateLayout(); }
                 Canvas.SetLeft(thisCtrl, (topCanvas.ActualWidth - thisCtrl.ActualWidth) / 2);
                 Canvas.SetTop(thisCtrl, (topCanvas.ActualHeight - thisCtrl.ActualHeight) / 2);
             }
