@@ -3703,7 +3703,7 @@ internal partial class ModuleFunctions
 							IntPtr newBlock = Marshal.ReAllocHGlobal(oldBlock, newSize);
 							end = (delegate*<void>*)((nint)newBlock.ToPointer() - (nint)begin + (nint)end);
 							begin = (delegate*<void>*)newBlock.ToPointer();
-							*__pexit_list_size = *__pexit_list_size + 4;
+							*__pexit_list_size = *__pexit_list_size + 2;
 						}
 					}
 					*end = func;

@@ -31,14 +31,15 @@ namespace InstallerUI.Tests
         /// Created from BootstrapperCore.config as the engine's host does; the view model gets what
         /// the program's container hands its importing constructor.
         /// </summary>
-        private void Start(Display display = Display.Full)
+        private void Start(Display display = Display.Full, bool withWizard = true)
         {
             engine.SetString("WixBundleVersion", "24.1.0.0");
             engine.SetString("ENABLEUPGRADE", "0");
             engine.SetString("SUPPRESSAUCHECK", "0");
             application = engine.CreateApplication(new BootstrapperApplicationFactory(), LaunchAction.Install, display);
             var bootstrapper = (InstallerUIBootstrapper)application;
-            wizard = new MainViewModel(bootstrapper, bootstrapper.Engine, bootstrapper.CreateContainer());
+            if (withWizard)
+                wizard = new MainViewModel(bootstrapper, bootstrapper.Engine, bootstrapper.CreateContainer());
         }
 
         [Theory]
@@ -61,6 +62,7 @@ namespace InstallerUI.Tests
             application.OnDetectComplete(0);
             Assert.True(wizard.Downgrade);
             Assert.Contains("Sorry, we do not support downgrades.", engine.LogLines);
+            Assert.DoesNotContain("Plan Install", engine.Calls);
         }
 
         [Theory]
@@ -174,6 +176,41 @@ namespace InstallerUI.Tests
             Start();
             application.OnDetectPackageBegin("AccountsCurrentBuild");
             Assert.Contains(engine.LogLines, line => line.StartsWith("EVENT: DetectPackageBegin") && line.Contains("AccountsCurrentBuild"));
+        }
+
+        /// <summary>
+        /// The earlier MvvmLight UI, which the wizard does not start: a cancel before its package
+        /// is cached, or a vital package that fails to cache, ends on its tab with exit enabled.
+        /// </summary>
+        [Theory]
+        [InlineData(true, 6)]   // Tabs.CANCELED
+        [InlineData(false, 5)]  // Tabs.ERROR
+        public void EarlierUIEndsARunThatNeverExecutes(bool cancel, int expectedTab)
+        {
+            Start(withWizard: false);
+            var earlier = new InstallerUI.MainViewModel((InstallerUIBootstrapper)application);
+            application.OnApplyBegin();
+            if (cancel)
+                earlier.CancelCommand.Execute(null);
+            application.OnCachePackageBegin("CoreInstaller.msi", 1, 100);
+            application.OnCacheAcquireComplete("CoreInstaller.msi", null, unchecked((int)0x80070643), 0);
+            application.OnApplyComplete(unchecked((int)0x80070643), ApplyRestart.None);
+            Assert.Equal(expectedTab, earlier.CurrentTab);
+            Assert.True(earlier.CanExit);
+        }
+
+        /// <summary>
+        /// Every related bundle is planned for removal; its execution reports progress under its
+        /// own id, which was never cached.
+        /// </summary>
+        [Fact]
+        public void EarlierUIFollowsTheRemovalOfARelatedBundle()
+        {
+            Start(withWizard: false);
+            var earlier = new InstallerUI.MainViewModel((InstallerUIBootstrapper)application);
+            application.OnExecuteProgress("{0C8A3F4E-5B1D-4E7A-9C2B-6D3E8F1A2B4C}", 50, 50);
+            application.OnExecuteComplete(0);
+            Assert.Equal(4, earlier.CurrentTab); // Tabs.INSTALL_SUCCESS
         }
     }
 }

@@ -75,14 +75,14 @@ namespace InstallerUI
 
             // Each pair is an entry in the list
             // for WixFilesInUse the pair is (processId, appname)
-            // for WixApplication the pair is (appName, "")
+            // for WixApplication the pair is (appName, ""), so the name is the first of the pair
             for (int i=1; i < filesInUse.Count; i+=2)
             {
-                if (filesInUse[i] == "")
+                if (filesInUse[winDll ? i : i-1] == "")
                 {
                     break;
                 }
-                string item = winDll ?  filesInUse[i] + " (Process Id: " + filesInUse[i-1] + ")" : filesInUse[i];
+                string item = winDll ?  filesInUse[i] + " (Process Id: " + filesInUse[i-1] + ")" : filesInUse[i-1];
                 FilesInUseList.Items.Add(item);
             }
         }

@@ -442,8 +442,8 @@ namespace InstallerUI
         }
 
         /// <summary>
-        /// Creates the progress slot the first time a package is cached; the execute and
-        /// cache-complete handlers index this dictionary directly.
+        /// Creates the progress slot the first time a package is cached; the execute-progress and
+        /// cache-complete handlers skip a package or container that has no slot.
         /// </summary>
         private void BootstrapperOnCachePackageBegin(object sender, CachePackageBeginEventArgs e)
         {
@@ -502,7 +502,7 @@ namespace InstallerUI
                 ProgressPercentage = ((int)Progress) + "%";
             }
 
-            else
+            else if (phasesProgress.ContainsKey(e.PackageId))
             {
                 phasesProgress[e.PackageId][1] = e.OverallPercentage;
                 RecalculateProgress();
@@ -515,7 +515,8 @@ namespace InstallerUI
         /// </summary>
         private void OnCacheAcquireComplete(object sender, CacheAcquireCompleteEventArgs e)
         {
-            phasesProgress[e.PackageOrContainerId][0] = 100;
+            if (phasesProgress.ContainsKey(e.PackageOrContainerId))
+                phasesProgress[e.PackageOrContainerId][0] = 100;
             var package = BundlePackages.Find(p => p.Name == e.PackageOrContainerId);
             if (downloadProgress.ContainsKey(e.PackageOrContainerId) && package != null)
             {
@@ -701,8 +702,8 @@ namespace InstallerUI
         }
 
         /// <summary>
-        /// A normal run ends here; OnApplyComplete calls the same handler only when the run was
-        /// canceled.
+        /// A normal run ends here; OnApplyComplete calls the same handler when the run was
+        /// canceled or apply failed, as when a vital package fails to cache and nothing executes.
         /// </summary>
         private void OnExecuteComplete(object sender, ExecuteCompleteEventArgs e)
         {
@@ -803,7 +804,7 @@ namespace InstallerUI
 
         private void OnApplyComplete(object sender, ApplyCompleteEventArgs e)
         {
-            if (canceled)
+            if (canceled || e.Status < 0)
             {
                 HandleCompete(e.Status);
             }

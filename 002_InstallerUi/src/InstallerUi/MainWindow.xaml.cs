@@ -203,13 +203,13 @@ namespace InstallerUI
             // before any NextPage call, since NextPage picks its page list from it.
             this.Dispatcher.Invoke(delegate ()
             {
-                // With the product present, a current action of Repair or Modify becomes Repair
+                // With the product present, a requested action of Repair or Modify becomes Repair
                 // and anything else becomes Uninstall, and index 0 of uninstallRepairPages is
                 // shown. Otherwise the action is Install and index 0 of installPages is shown,
                 // which matches currentPageIndex 0 either way.
                 if (e.Installed)
                 {
-                    this.launchAction = this.launchAction == LaunchAction.Repair || this.launchAction == LaunchAction.Modify ? LaunchAction.Repair : LaunchAction.Uninstall;
+                    this.launchAction = this.Bootstrapper.Command.Action == LaunchAction.Repair || this.Bootstrapper.Command.Action == LaunchAction.Modify ? LaunchAction.Repair : LaunchAction.Uninstall;
                     UninstallRepairPageGrid.Visibility = Visibility.Visible;
                 }
                 else
@@ -235,10 +235,25 @@ namespace InstallerUI
         private void OnPlanComplete(Object sender, PlanCompleteEventArgs e)
         {
             // Status is an HRESULT, so any non-negative value counts as success; Apply gets
-            // IntPtr.Zero as its parent window handle.
+            // IntPtr.Zero as its parent window handle. A failed plan shows the failed page, or
+            // closes a silent run, since nothing will be applied.
             if (e.Status >= 0)
             {
                 Bootstrapper.Engine.Apply(IntPtr.Zero);
+            }
+            else
+            {
+                this.Dispatcher.Invoke(delegate ()
+                {
+                    if (this.isSilent)
+                    {
+                        this.Close();
+                    }
+                    else
+                    {
+                        this.FailurePage();
+                    }
+                });
             }
         }
 
@@ -363,6 +378,11 @@ namespace InstallerUI
                         {
                             this.Close();
                         }
+                    }
+                    else
+                    {
+                        // Declined: the run carries on, so the cancel no longer asks to go back.
+                        this.goBack = false;
                     }
                     // Cleared whatever the answer, so declining the dialog lets the run carry on
                     // and a later click can pause again.
@@ -730,15 +750,18 @@ namespace InstallerUI
                 this.restartRequired = true;
                 this.restartAllowed = this.ShowRestartRequiredWindow();
                 this.Close();
+                return;
             }
 
             // launchAction is set before NextPage so that the uninstall and repair list is used,
             // moving from index 0 to the progress page at 1. The progress texts are replaced
-            // because that page is shared with install.
+            // because that page is shared with install. The step becomes Progress, as for an
+            // install, so the close button pauses instead of closing.
             this.launchAction = LaunchAction.Uninstall;
             this.ProgressTitleText.Text = "Uninstalling...";
             this.ProgressText.Text = "Please wait while Dante Studio is uninstalled on your computer.";
             this.NextPage();
+            this.installationStep = InstallationStep.Progress;
             this.Bootstrapper.Engine.Plan(this.launchAction);
         }
 
@@ -756,6 +779,7 @@ namespace InstallerUI
             this.ProgressTitleText.Text = "Repairing...";
             this.ProgressText.Text = "Please wait while Dante Studio is being repaired.";
             this.NextPage();
+            this.installationStep = InstallationStep.Progress;
             this.Bootstrapper.Engine.Plan(this.launchAction);
         }
 

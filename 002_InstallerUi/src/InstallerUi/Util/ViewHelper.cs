@@ -261,7 +261,7 @@ namespace InstallerUi.Util
                 {
                     LaunchRepairAction?.Invoke(this, LaunchAction.Repair);
                 }
-                else
+                else if (productStatus == null)
                 {
                     productStatus = new ProductStatusInfo { ProductName = displayName, ProductId = productId };
                 }

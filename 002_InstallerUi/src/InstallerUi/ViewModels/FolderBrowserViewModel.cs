@@ -78,9 +78,13 @@ namespace InstallerUI.ViewModels
             // Materialising once means every read of Drives returns the same node objects and the
             // drive query is never re-run.
             _drives = new ReadOnlyCollection<SelectableDirectory>(tmpDrives.ToArray());
-            // The first drive in GetDrives order starts expanded and selected.
-            _drives.First().IsExpanded = true;
-            _drives.First().IsSelected = true;
+            // The first drive in GetDrives order starts expanded and selected; with no drive the
+            // tree stays empty.
+            if (_drives.Any())
+            {
+                _drives.First().IsExpanded = true;
+                _drives.First().IsSelected = true;
+            }
 
             _okCommand = new Microsoft.Practices.Prism.Commands.DelegateCommand(() =>
             {

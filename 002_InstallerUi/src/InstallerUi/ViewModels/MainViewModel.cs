@@ -135,8 +135,13 @@ namespace InstallerUI.ViewModels
             {
                 string filePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), BootstrapperAppDataFilename);
                 // DTD processing is prohibited and no resolver is set, so the parser loads no
-                // external entities or documents while reading the file.
-                XPathDocument appDataDoc = new XPathDocument(XmlReader.Create(new StreamReader(filePath), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
+                // external entities or documents while reading the file. CloseInput lets disposing
+                // the reader close the file once it is read.
+                XPathDocument appDataDoc;
+                using (XmlReader appDataReader = XmlReader.Create(new StreamReader(filePath), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null, CloseInput = true }))
+                {
+                    appDataDoc = new XPathDocument(appDataReader);
+                }
                 XPathNavigator appDataNav = appDataDoc.CreateNavigator();
 
                 XmlNamespaceManager namespaceManager = new XmlNamespaceManager(appDataNav.NameTable);
@@ -714,11 +719,12 @@ namespace InstallerUI.ViewModels
                     this.engine.Log(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LogLevel.Verbose, msg);
                     if (this.bootstrapper.Command.Display == Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Display.Full)
                     {
-                        // Only full UI can show a message box, so it warns and exits; in other
-                        // display modes the refusal is only logged.
+                        // Only full UI can show a message box; other display modes only log it.
                         interactionService.ShowMessageBox(msg);
-                        interactionService.CloseUIAndExit();
                     }
+                    // Every display mode exits without the automatic plan below.
+                    interactionService.CloseUIAndExit();
+                    return;
                 }
                 else
                 {

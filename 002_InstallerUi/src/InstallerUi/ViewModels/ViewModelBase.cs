@@ -172,9 +172,8 @@ namespace InstallerUI.ViewModels
             get { return _model; }
             set
             {
-                // The change is announced under the name "Model", so bindings or handlers watching
-                // that name are notified.
-                SetProperty(ref _model, value, "Model");
+                // The change is announced under this property's own name, which the views bind.
+                SetProperty(ref _model, value);
             }
         }
 
