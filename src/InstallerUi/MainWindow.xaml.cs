@@ -188,7 +188,7 @@ namespace InstallerUI
                         Close();
                     });
                 }
-                ((ResultEventArgs)e).Result = Result.Abort;
+                e.Result = Result.Abort;
             }
         }
 
@@ -307,7 +307,7 @@ namespace InstallerUI
                 // Silent runs answer Ok without asking, the same answer ForceCloseApps gives.
                 if (this.isSilent)
                 {
-                    ((ResultEventArgs)e).Result = Result.Ok;
+                    e.Result = Result.Ok;
                 }
                 else
                 {
@@ -319,16 +319,16 @@ namespace InstallerUI
                     switch (action)
                     {
                         case FilesInUseAction.ForceCloseApps:
-                            ((ResultEventArgs)e).Result = Result.Ok;
+                            e.Result = Result.Ok;
                             break;
                         case FilesInUseAction.ManuallyCloseApps:
-                            ((ResultEventArgs)e).Result = Result.Retry;
+                            e.Result = Result.Retry;
                             break;
                         case FilesInUseAction.Ignore:
-                            ((ResultEventArgs)e).Result = Result.Ignore;
+                            e.Result = Result.Ignore;
                             break;
                         case FilesInUseAction.CancelInstallation:
-                            ((ResultEventArgs)e).Result = Result.Abort;
+                            e.Result = Result.Abort;
                             break;
                     }
                 }
@@ -364,7 +364,7 @@ namespace InstallerUI
                 {
                     if (this.ShowCancelWindow())
                     {
-                        ((ResultEventArgs)e).Result = Result.Abort;
+                        e.Result = Result.Abort;
 
                         // goBack is set when the click came from the progress page's Cancel
                         // button. After aborting, the window then returns one page, from progress
@@ -497,7 +497,7 @@ namespace InstallerUI
             // agreed in the restart dialog.
             if (this.restartRequired && this.restartAllowed)
             {
-                ((ResultEventArgs)e).Result = Result.Restart;
+                e.Result = Result.Restart;
             }
         }
 
@@ -515,7 +515,7 @@ namespace InstallerUI
                 // Silent runs always abort on error.
                 if (this.isSilent)
                 {
-                    ((ResultEventArgs)e).Result = Result.Abort;
+                    e.Result = Result.Abort;
                     return;
                 }
 
@@ -524,12 +524,12 @@ namespace InstallerUI
                 // retry choice and aborts.
                 if (e.ErrorMessage.Contains("click Retry"))
                 {
-                    ((ResultEventArgs)e).Result = ShowErrorWindow(e.ErrorMessage) ? Result.Abort : Result.Retry;
+                    e.Result = ShowErrorWindow(e.ErrorMessage) ? Result.Abort : Result.Retry;
                 }
                 else
                 {
                     this.ShowErrorWindowWithoutRetry(e.ErrorMessage);
-                    ((ResultEventArgs)e).Result = Result.Abort;
+                    e.Result = Result.Abort;
                 }
             });
         }

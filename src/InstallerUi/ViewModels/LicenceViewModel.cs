@@ -82,7 +82,7 @@ namespace InstallerUI.ViewModels
             // IsUpgrade at the moment Next is pressed.
             NextCommand = new DelegateCommand(() =>
             {
-                _parent.ViewModel = model.IsUpgrade() ? (ViewModelBase)(_container.GetExport<InstallUpgradeViewModel>().Value) : (ViewModelBase)(_container.GetExport<InstallTypeViewModel>().Value);
+                _parent.ViewModel = model.IsUpgrade() ? _container.GetExport<InstallUpgradeViewModel>().Value : _container.GetExport<InstallTypeViewModel>().Value;
             },
             () =>
             {
