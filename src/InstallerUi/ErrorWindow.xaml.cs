@@ -69,20 +69,18 @@ namespace InstallerUI
             ErrorGridWithoutRetry.Visibility = Visibility.Hidden;
             FilesInUseGrid.Visibility = Visibility.Visible;
             RestartRequiredGrid.Visibility = Visibility.Hidden;
-            bool winDll = false;
-            int processId = 0;
-            winDll = int.TryParse(filesInUse[0], out processId);
+            bool hasProcessIds = int.TryParse(filesInUse[0], out _);
 
             // Each pair is an entry in the list
             // for WixFilesInUse the pair is (processId, appname)
             // for WixApplication the pair is (appName, ""), so the name is the first of the pair
             for (int i=1; i < filesInUse.Count; i+=2)
             {
-                if (filesInUse[winDll ? i : i-1] == "")
+                if (filesInUse[hasProcessIds ? i : i-1] == "")
                 {
                     break;
                 }
-                string item = winDll ?  filesInUse[i] + " (Process Id: " + filesInUse[i-1] + ")" : filesInUse[i-1];
+                string item = hasProcessIds ?  filesInUse[i] + " (Process Id: " + filesInUse[i-1] + ")" : filesInUse[i-1];
                 FilesInUseList.Items.Add(item);
             }
         }

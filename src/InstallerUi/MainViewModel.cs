@@ -5,7 +5,7 @@
  * then calls Plan. OnPlanComplete stores the chosen folder and calls Apply. Cache and execute
  * callbacks fill shared per-package dictionaries, which RecalculateProgress turns into a
  * percentage that never goes down and a megabyte counter. A cancel flag is checked in every
- * callback. HandleCompete picks the final tab and the outcome that the exit code is based on.
+ * callback. HandleComplete picks the final tab and the outcome that the exit code is based on.
  */
 using System;
 using System.Collections.Generic;
@@ -63,7 +63,7 @@ namespace InstallerUI
         #endregion
 
         /// <summary>
-        /// Set by HandleCompete and read by OnExitCommand to choose the exit code.
+        /// Set by HandleComplete and read by OnExitCommand to choose the exit code.
         /// </summary>
         private bool succesfullyInstalled = false;
 
@@ -707,7 +707,7 @@ namespace InstallerUI
         /// </summary>
         private void OnExecuteComplete(object sender, ExecuteCompleteEventArgs e)
         {
-            HandleCompete(e.Status);
+            HandleComplete(e.Status);
         }
 
         /// <summary>
@@ -806,7 +806,7 @@ namespace InstallerUI
         {
             if (canceled || e.Status < 0)
             {
-                HandleCompete(e.Status);
+                HandleComplete(e.Status);
             }
         }
 
@@ -814,7 +814,7 @@ namespace InstallerUI
         /// Cancel takes precedence over uninstall, which takes precedence over the status code, so
         /// a canceled uninstall still ends on the canceled tab.
         /// </summary>
-        private void HandleCompete(int status)
+        private void HandleComplete(int status)
         {
             CanCancel = false;
             CanInstall = false;

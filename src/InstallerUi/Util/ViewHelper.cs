@@ -207,11 +207,11 @@ namespace InstallerUi.Util
                     LaunchRepairAction?.Invoke(this, LaunchAction.Repair);
                 }
                 LogEvent("Starting read registry");
-                var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-                FindPreviousInstalledProgramStatus(key64);
-
-                var key32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                var key32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
                 FindPreviousInstalledProgramStatus(key32);
+
+                var key64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
+                FindPreviousInstalledProgramStatus(key64);
             }
             catch (Exception ex)
             {
@@ -221,16 +221,16 @@ namespace InstallerUi.Util
 
         private void FindPreviousInstalledProgramStatus(RegistryKey calvavioKey)
         {
-            var cu = calvavioKey.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
+            var uninstallKey = calvavioKey.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
 
             // The publisher name is matched exactly against these spellings; any other publisher
             // is skipped.
             var publisherKeys = new List<string>{ "Calvavio MV", "Calvavio-MV", "CalvavioMV"};
-            foreach (var productCode in cu.GetSubKeyNames())
+            foreach (var productCode in uninstallKey.GetSubKeyNames())
             {
                 LogEvent("ProductCode from reg: " + productCode);
 
-                var msiKey = cu.OpenSubKey(productCode);
+                var msiKey = uninstallKey.OpenSubKey(productCode);
                 if (msiKey == null) continue;
                 var publisher = Convert.ToString(msiKey.GetValue("Publisher"));
 
@@ -282,12 +282,12 @@ namespace InstallerUi.Util
             productUid = "";
             version10 = false;
             var key32 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
-            var cu = key32.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
+            var uninstallKey = key32.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
 
-            foreach (var productCode in cu.GetSubKeyNames())
+            foreach (var productCode in uninstallKey.GetSubKeyNames())
             {
                 LogEvent("ProductCode from reg: " + productCode);
-                var msiKey = cu.OpenSubKey(productCode);
+                var msiKey = uninstallKey.OpenSubKey(productCode);
                 if (msiKey == null) continue;
                 var publisher = Convert.ToString(msiKey.GetValue("Publisher"));
                 // Only the "Calvavio MV" spelling is matched here, unlike the other registry
@@ -318,13 +318,13 @@ namespace InstallerUi.Util
         private bool FindPreviousInstalledLanguagePackages()
         {
             var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
-            var cu = key.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
+            var uninstallKey = key.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall");
 
             // voice and dict will be installed at the same time as the laguagemodule. If the user change language after, then they will not be checked by default
-            foreach (var productCode in cu.GetSubKeyNames())
+            foreach (var productCode in uninstallKey.GetSubKeyNames())
             {
                 LogEvent("ProductCode from reg: " + productCode);
-                var msiKey = cu.OpenSubKey(productCode);
+                var msiKey = uninstallKey.OpenSubKey(productCode);
                 if (msiKey == null) continue;
                 var publisher = Convert.ToString(msiKey.GetValue("Publisher"));
                 if (!publisher.Contains("CalvavioMV") && !publisher.Contains("Calvavio MV")) continue;
@@ -609,10 +609,10 @@ namespace InstallerUi.Util
                 return "";
             }
             preFix = variable[0];
-            var l = variable.ToList().SingleOrDefault(s => s.Contains(GetLanguageString() + "="));
-            if (l != null)
+            var entry = variable.ToList().SingleOrDefault(s => s.Contains(GetLanguageString() + "="));
+            if (entry != null)
             {
-                preFix = l.Remove(0, 3);
+                preFix = entry.Remove(0, 3);
             }
 
             return preFix.Replace('_', ' ');
@@ -756,31 +756,31 @@ namespace InstallerUi.Util
             if (string.IsNullOrEmpty(conditionString)) return true;
 
             var cond = false;
-            var locator = conditionString.Split(' ');
+            var tokens = conditionString.Split(' ');
             bool? or = null;
             bool? and = null;
             var count = 0;
             var lastWord = 0;
-            foreach (var o in locator)
+            foreach (var token in tokens)
             {
                 // count tracks the character offset just past the current token, assuming single
                 // spaces between tokens. Tokens that end at or before lastWord were already
                 // consumed by a nested call and are skipped.
-                count += o.Length + 1;
-                if (o == "" || count <= lastWord) continue;
+                count += token.Length + 1;
+                if (token == "" || count <= lastWord) continue;
 
-                if (o == "OR")
+                if (token == "OR")
                 {
                     or = true;
                     continue;
                 }
-                if (o == "AND")
+                if (token == "AND")
                 {
                     and = true;
                     continue;
                 }
-                var looped = false;
-                if (o == "(")
+                var operandValue = false;
+                if (token == "(")
                 {
                     // Only the first "(" and the first ")" of the whole string are used, so a
                     // condition with nested or repeated parentheses is not parsed as nested
@@ -792,39 +792,39 @@ namespace InstallerUi.Util
                     // The nested call drops the checkBox flag, so parts inside parentheses are
                     // always read as install condition parts rather than check box parts.
                     var subString = conditionString.Substring(start + 1, lastWord - start - 1);
-                    looped = DetectBundleCondition(subString, languageId);
-                } else if (o == ")")
+                    operandValue = DetectBundleCondition(subString, languageId);
+                } else if (token == ")")
                 {
                     continue;
-                } else if (o == "NOT")
+                } else if (token == "NOT")
                 {
                     //OBS! fresh new loop must end at last ")"
-                    looped = !(DetectBundleCondition(conditionString.Substring(count), languageId));
+                    operandValue = !(DetectBundleCondition(conditionString.Substring(count), languageId));
                     lastWord = conditionString.Length;
-                } else if (o.Contains("UserLanguage"))
+                } else if (token.Contains("UserLanguage"))
                 {
-                    looped = this.LanguageCondition(o, languageId);
+                    operandValue = this.LanguageCondition(token, languageId);
                 } else if (checkBox)
                 {
-                    looped = this.CheckBoxCondition(o);
+                    operandValue = this.CheckBoxCondition(token);
                 } else
                 {
-                    looped = this.DetectInstallConditionPart(o);
+                    operandValue = this.DetectInstallConditionPart(token);
                 }
 
                 if (or != null && or.Value)
                 {
                     // A single OR or AND flag applies only to the next operand, then both are
                     // cleared again below.
-                    cond |= looped;
+                    cond |= operandValue;
                 }
                 else if (and != null && and.Value)
                 {
-                    cond &= looped;
+                    cond &= operandValue;
                 }
                 else
                 {
-                    cond = looped;
+                    cond = operandValue;
                 }
 
                 and = or = null;
@@ -894,7 +894,7 @@ namespace InstallerUi.Util
 
         private Tuple<string, string> CreateLabel(Package package, bool toBeInstalled, bool installed)
         {
-            var protectName = package.Id.Contains("IntoWords") ? "IntoWords" : package.DisplayName;
+            var productName = package.Id.Contains("IntoWords") ? "IntoWords" : package.DisplayName;
             var action = this.GetLocalization("Install");
             var processAction = this.GetLocalization("Installing");
             if (toBeInstalled & installed)
@@ -910,7 +910,7 @@ namespace InstallerUi.Util
                 processAction = this.GetLocalization("UnInstalling");
             }
 
-            return new Tuple<string, string>(action + " " + protectName + " " + package.Version, processAction + " " + protectName + " " + package.Version);
+            return new Tuple<string, string>(action + " " + productName + " " + package.Version, processAction + " " + productName + " " + package.Version);
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace InstallerUI.ViewModels
         /// <summary>
         /// Global progress percentage.
         /// </summary>
-        private int _globaProgres;
+        private int _globalProgress;
 
         #region Public Properties
 
@@ -58,10 +58,10 @@ namespace InstallerUI.ViewModels
         /// </summary>
         public int GlobalProgress
         {
-            get { return _globaProgres; }
+            get { return _globalProgress; }
             // The notification name is the property's name, "GlobalProgress", not the backing
             // field's, because bindings listen for the property name.
-            set { this.SetProperty(ref _globaProgres, value, "GlobalProgress"); }
+            set { this.SetProperty(ref _globalProgress, value, "GlobalProgress"); }
         }
 
         /// <summary>

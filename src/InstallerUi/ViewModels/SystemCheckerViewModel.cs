@@ -75,8 +75,8 @@ namespace InstallerUI.ViewModels
                 // One Error message is enough: Find returns the first one, and the screen offers
                 // Close with Cancel hidden. With no Error, Find returns null and Next leads to the
                 // licence step.
-                SystemCheckerHarness.SystemCheckMessage hasBlocks = _messages.Find(m => m.MessageType == SystemCheckerHarness.SystemCheckMessage.SysCheckMessageType.Error);
-                if (hasBlocks == null)
+                SystemCheckerHarness.SystemCheckMessage firstError = _messages.Find(m => m.MessageType == SystemCheckerHarness.SystemCheckMessage.SysCheckMessageType.Error);
+                if (firstError == null)
                 {
                     NextText = Resources.Resource1.btn_next;
                     NextCommand = new DelegateCommand(() =>
