@@ -4,14 +4,13 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Markup;
 
 namespace InstallerUI
 {
     /// <summary>
     /// Interaction logic for FilesInUseRow.xaml
     /// </summary>
-    public partial class FilesInUseRow : UserControl, IComponentConnector
+    public partial class FilesInUseRow : UserControl
     {
         /// <summary>
         /// main constructor for a files in use row

@@ -412,8 +412,7 @@ namespace InstallerUI
         /// </summary>
         private void BootstrapperOnExecutePackageComplete(object sender, ExecutePackageCompleteEventArgs e)
         {
-            BundlePackage package = null;
-            package = BundlePackages.Find(p => p.Name == e.PackageId);
+            BundlePackage package = BundlePackages.Find(p => p.Name == e.PackageId);
 
             if (e.Status < 0 && package != null && !package.Vital)
             {
@@ -465,7 +464,7 @@ namespace InstallerUI
         /// </summary>
         private void BootstrapperOnPlanPackageComplete(object sender, PlanPackageCompleteEventArgs e)
         {
-            if ((e.Execute == ActionState.Install || e.Execute == ActionState.Install) && e.State == PackageState.Absent)
+            if (e.Execute == ActionState.Install && e.State == PackageState.Absent)
             {
                 var package = BundlePackages.Find(x => x.Name == e.PackageId);
                 if (package != null)

@@ -729,7 +729,7 @@ namespace InstallerUi.Util
                         ToBeInstalled = toBeInstalled,
                         Version = package.Version,
                         Installed = false
-                    }); ;
+                    });
             }
             RenderProductStatusList?.Invoke(this, true);
         }
@@ -849,7 +849,6 @@ namespace InstallerUi.Util
         {
             if (this._bootstrapper.Engine.StringVariables.Contains(conditionString.Remove(conditionString.Length - 2)))
             {
-                _ = this._bootstrapper.Engine.StringVariables[conditionString.Remove(conditionString.Length - 2)];
                 if (this._bootstrapper.Engine.StringVariables[conditionString.Remove(conditionString.Length - 2)] == "1")
                 {
                     return true;

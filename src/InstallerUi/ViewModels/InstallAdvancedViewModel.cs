@@ -52,9 +52,6 @@ namespace InstallerUI.ViewModels
                 _parent.ViewModel = _container.GetExport<InstallTypeViewModel>().Value;
             });
 
-            Model.Model m = new Model.Model();
-            MainViewModel.GetDefaultFolders(ref m, false);
-
             // Next is enabled only for a path whose root is a fixed or network drive. For example,
             // "D:\Apps" has root "D:\", which passes when it is a local disk and fails when it is
             // a removable or CD drive. A relative path such as "Apps" has no root, so the

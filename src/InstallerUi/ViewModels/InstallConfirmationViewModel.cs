@@ -58,8 +58,7 @@ namespace InstallerUI.ViewModels
                     _model.EnableUpgrade = _parent.DoesSelectedInstallFolderContainPreviousVersion();
                 }
 
-                InstallProgressViewModel installProgressVM = _container.GetExport<InstallProgressViewModel>().Value;
-                _parent.ViewModel = installProgressVM;
+                _parent.ViewModel = _container.GetExport<InstallProgressViewModel>().Value;
             });
         }
 

@@ -50,8 +50,7 @@ namespace InstallerUI.ViewModels
                 // The model is marked before the progress step is shown, and this path skips the
                 // confirmation step.
                 _model.Application = InstallApplication.DATASERVICE;
-                InstallProgressViewModel installProgressVM = _container.GetExport<InstallProgressViewModel>().Value;
-                _parent.ViewModel = installProgressVM;
+                _parent.ViewModel = _container.GetExport<InstallProgressViewModel>().Value;
             });
 
         }
