@@ -12,6 +12,7 @@ using System.Linq;
 using System.Security;
 using System.Windows.Input;
 using InstallerUI.Extensions;
+using Microsoft.Practices.Prism.Commands;
 
 namespace InstallerUI.ViewModels
 {
@@ -33,15 +34,15 @@ namespace InstallerUI.ViewModels
         /// <summary>
         /// Command handler for the new folder button.
         /// </summary>
-        private Microsoft.Practices.Prism.Commands.DelegateCommand _newFolderCommand;
+        private DelegateCommand _newFolderCommand;
         /// <summary>
         /// Command handler for the ok button.
         /// </summary>
-        private Microsoft.Practices.Prism.Commands.DelegateCommand _okCommand;
+        private DelegateCommand _okCommand;
         /// <summary>
         /// Command handler for the cancel button.
         /// </summary>
-        private Microsoft.Practices.Prism.Commands.DelegateCommand _cancelCommand;
+        private DelegateCommand _cancelCommand;
 
         #endregion
 
@@ -86,12 +87,12 @@ namespace InstallerUI.ViewModels
                 _drives.First().IsSelected = true;
             }
 
-            _okCommand = new Microsoft.Practices.Prism.Commands.DelegateCommand(() =>
+            _okCommand = new DelegateCommand(() =>
             {
                 RaiseClosing(EventArgs.Empty);
             });
 
-            _cancelCommand = new Microsoft.Practices.Prism.Commands.DelegateCommand(() =>
+            _cancelCommand = new DelegateCommand(() =>
             {
                 // The selection is cleared before Closing is raised, so handlers already see
                 // SelectedFolder as empty.
@@ -99,7 +100,7 @@ namespace InstallerUI.ViewModels
                 RaiseClosing(EventArgs.Empty);
             });
 
-            _newFolderCommand = new Microsoft.Practices.Prism.Commands.DelegateCommand(() =>
+            _newFolderCommand = new DelegateCommand(() =>
             {
                 // Creates the folder under the current selection.
                 _selected.CreateFolder();

@@ -73,7 +73,7 @@ namespace InstallerUI.ViewModels
             BackVisible = false;
             // Reuses the base next button as the close button, with its caption read from
             // resources.
-            NextText = InstallerUI.Resources.Resource1.btn_close;
+            NextText = Resource1.btn_close;
 
             _nextCommand = new DelegateCommand(() =>
             {
@@ -91,12 +91,12 @@ namespace InstallerUI.ViewModels
             {
                 // The resource string goes to Process.Start, which opens it through the shell's
                 // default handler.
-                System.Diagnostics.Process.Start(InstallerUI.Resources.Resource1.default_failed_link);
+                System.Diagnostics.Process.Start(Resource1.default_failed_link);
             });
 
             _priorUpdateCommand = new DelegateCommand(() =>
             {
-                System.Diagnostics.Process.Start(InstallerUI.Resources.Resource1.prior_update_download_link);
+                System.Diagnostics.Process.Start(Resource1.prior_update_download_link);
             });
         }
 

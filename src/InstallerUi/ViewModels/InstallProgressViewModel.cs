@@ -36,7 +36,7 @@ namespace InstallerUI.ViewModels
         /// <summary>
         /// Current package being processed.
         /// </summary>
-        private string _currentPackage = InstallerUI.Resources.Resource1.progress_initialising;
+        private string _currentPackage = Resource1.progress_initialising;
 
         /// <summary>
         /// Header Label.
@@ -129,7 +129,7 @@ namespace InstallerUI.ViewModels
         /// Virtual OnLoad method.
         /// </summary>
         /// <param name="model">Reference to the data model.</param>
-        public override void OnLoad(InstallerUI.Model.Model model)
+        public override void OnLoad(Model.Model model)
         {
             // Pass to the base so that the reference is set.
             base.OnLoad(model);
@@ -138,23 +138,23 @@ namespace InstallerUI.ViewModels
             {
                 switch(model.Mode)
                 {
-                    case InstallerUI.Model.InstallMode.UNINSTALL:
-                        HeaderLabel = InstallerUI.Resources.Resource1.progress_header_uninstall;
+                    case InstallMode.UNINSTALL:
+                        HeaderLabel = Resource1.progress_header_uninstall;
                         // Passes the _model field rather than the parameter, so this relies on
                         // base.OnLoad having stored the model first. The header is set before the
                         // call.
                         if (!ViewModelBase.IsInDesignMode())
                             _parent.Uninstall(_model);
                         break;
-                    case InstallerUI.Model.InstallMode.REPAIR:
-                        HeaderLabel = InstallerUI.Resources.Resource1.progress_header_repair;
+                    case InstallMode.REPAIR:
+                        HeaderLabel = Resource1.progress_header_repair;
                         if (!ViewModelBase.IsInDesignMode())
                             _parent.Repair(_model);
                         break;
                     // The default branch covers install and any unlisted mode. For example, a mode
                     // other than UNINSTALL or REPAIR still calls Install.
                     default:
-                        HeaderLabel = InstallerUI.Resources.Resource1.progress_header_install;
+                        HeaderLabel = Resource1.progress_header_install;
                         if (!ViewModelBase.IsInDesignMode())
                             _parent.Install(_model);
                         break;

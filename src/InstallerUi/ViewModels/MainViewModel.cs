@@ -41,10 +41,10 @@ namespace InstallerUI.ViewModels
         private InstallerUIBootstrapper bootstrapper;
         private Engine engine;
 
-        private Microsoft.Practices.Prism.Commands.DelegateCommand _dialogYesCommand;
-        private Microsoft.Practices.Prism.Commands.DelegateCommand _dialogNoCommand;
-        private Microsoft.Practices.Prism.Commands.DelegateCommand _dialogRetryCommand;
-        private Microsoft.Practices.Prism.Commands.DelegateCommand _dialogIgnoreCommand;
+        private DelegateCommand _dialogYesCommand;
+        private DelegateCommand _dialogNoCommand;
+        private DelegateCommand _dialogRetryCommand;
+        private DelegateCommand _dialogIgnoreCommand;
 
         /// <summary>
         /// Screen view models are fetched from this container at the point of use instead of being
@@ -221,7 +221,7 @@ namespace InstallerUI.ViewModels
             // Confirms cancellation: it switches to the failed screen and then hides the prompt.
             // The ViewModel setter runs OnLoad, so the failed screen sees whatever ErrorString
             // holds at that moment.
-            this._dialogYesCommand = new Microsoft.Practices.Prism.Commands.DelegateCommand(() =>
+            this._dialogYesCommand = new DelegateCommand(() =>
             {
                 ViewModel = _container.GetExport<InstallFailedViewModel>().Value;
                 CancelVisible = false;
@@ -229,13 +229,13 @@ namespace InstallerUI.ViewModels
 
             // Declines cancellation: it only hides the prompt, and setup goes on from where it
             // was.
-            this._dialogNoCommand = new Microsoft.Practices.Prism.Commands.DelegateCommand(() =>
+            this._dialogNoCommand = new DelegateCommand(() =>
             {
                 CancelVisible = false;
             });
 
             // For FilesInUse
-            this._dialogRetryCommand = new Microsoft.Practices.Prism.Commands.DelegateCommand(() =>
+            this._dialogRetryCommand = new DelegateCommand(() =>
             {
                 // The choice is stored before FilesInUseVisible is cleared, because the waiting
                 // ExecuteFilesInUse loop reads IgnoreFilesInUse as soon as it sees the flag go
@@ -244,7 +244,7 @@ namespace InstallerUI.ViewModels
                 FilesInUseVisible = false;
             });
 
-            this._dialogIgnoreCommand = new Microsoft.Practices.Prism.Commands.DelegateCommand(() =>
+            this._dialogIgnoreCommand = new DelegateCommand(() =>
             {
                 // Same order as Retry: store Ignore first, then release the waiting engine
                 // callback.
@@ -696,12 +696,12 @@ namespace InstallerUI.ViewModels
         /// system-check screen is chosen from the model and engine variables. Layout or
         /// non-interactive runs are then planned at once.
         /// </summary>
-        public void DetectComplete(object sender, Microsoft.Tools.WindowsInstallerXml.Bootstrapper.DetectCompleteEventArgs e)
+        public void DetectComplete(object sender, DetectCompleteEventArgs e)
         {
             // Auto-plan for uninstall without UI
-            if (Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LaunchAction.Uninstall == this.bootstrapper.Command.Action && this.bootstrapper.Command.Display != Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Display.Full)
+            if (LaunchAction.Uninstall == this.bootstrapper.Command.Action && this.bootstrapper.Command.Display != Display.Full)
             {
-                this.engine.Log(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LogLevel.Verbose, "Invoking automatic plan for uninstall");
+                this.engine.Log(LogLevel.Verbose, "Invoking automatic plan for uninstall");
                 // Sets the mode before assigning the progress screen, so its OnLoad sees
                 // UNINSTALL. The return skips the automatic plan block at the end.
                 _model.Mode = InstallMode.UNINSTALL;
@@ -716,8 +716,8 @@ namespace InstallerUI.ViewModels
                 if (this.Downgrade) // we shall not do the downgrade.
                 {
                     string msg = "Sorry, we do not support downgrades.";
-                    this.engine.Log(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LogLevel.Verbose, msg);
-                    if (this.bootstrapper.Command.Display == Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Display.Full)
+                    this.engine.Log(LogLevel.Verbose, msg);
+                    if (this.bootstrapper.Command.Display == Display.Full)
                     {
                         // Only full UI can show a message box; other display modes only log it.
                         interactionService.ShowMessageBox(msg);
@@ -928,18 +928,18 @@ namespace InstallerUI.ViewModels
 
 
                 // For both the test-based bootstrapper harness and those running bundles with some other bootstrapper UI, kick off an automatic plan if not in full UI mode.
-                if (this.bootstrapper.Command.Action == Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LaunchAction.Layout)
+                if (this.bootstrapper.Command.Action == LaunchAction.Layout)
                 {
                     // Layout is checked first, so a layout request plans Layout in any display
                     // mode instead of Install.
-                    this.engine.Plan(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LaunchAction.Layout); // Auto-plan the layout
+                    this.engine.Plan(LaunchAction.Layout); // Auto-plan the layout
                 }
-                else if (this.bootstrapper.Command.Display != Microsoft.Tools.WindowsInstallerXml.Bootstrapper.Display.Full)
+                else if (this.bootstrapper.Command.Display != Display.Full)
                 {
-                    this.engine.Log(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LogLevel.Verbose, "Invoking automatic plan for non-interactive mode.");
+                    this.engine.Log(LogLevel.Verbose, "Invoking automatic plan for non-interactive mode.");
                     // Without full UI no screen will ask the user, so Install is planned here and
                     // PlanComplete then applies it.
-                    this.engine.Plan(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.LaunchAction.Install);
+                    this.engine.Plan(LaunchAction.Install);
                 }
             }
         }
