@@ -275,25 +275,25 @@ internal partial class ModuleFunctions
 			ThrowBadArrayNewLength();
 		}
 		void* ptr;
-		uint num = _Count * _Sz;
-		if (_Try_aligned_allocation && 4096u <= num)
+		uint byteCount = _Count * _Sz;
+		if (_Try_aligned_allocation && 4096u <= byteCount)
 		{
-			uint num2 = num + 35u;
-			if (num2 <= num)
+			uint paddedSize = byteCount + 35u;
+			if (paddedSize <= byteCount)
 			{
 				ThrowBadArrayNewLength();
 			}
-			uint num3 = (uint)@new(num2);
-			if (num3 == 0u)
+			uint rawBlock = (uint)@new(paddedSize);
+			if (rawBlock == 0u)
 			{
 				_invalid_parameter_noinfo_noreturn();
 			}
-			ptr = (void*)((num3 + 35u) & 4294967264u);
-			*(int*)((nint)ptr - 4) = (int)num3;
+			ptr = (void*)((rawBlock + 35u) & 4294967264u);
+			*(int*)((nint)ptr - 4) = (int)rawBlock;
 		}
 		else
 		{
-			ptr = @new(num);
+			ptr = @new(byteCount);
 			if (ptr == null)
 			{
 				_invalid_parameter_noinfo_noreturn();
@@ -314,21 +314,21 @@ internal partial class ModuleFunctions
 			{
 				_invalid_parameter_noinfo_noreturn();
 			}
-			uint num = (uint)(*(int*)((nint)_Ptr - 4));
-			if (!((nuint)num < (nuint)_Ptr))
+			uint rawBlock = (uint)(*(int*)((nint)_Ptr - 4));
+			if (!((nuint)rawBlock < (nuint)_Ptr))
 			{
 				_invalid_parameter_noinfo_noreturn();
 			}
-			uint num2 = (uint)(int)((nint)_Ptr - (int)num);
-			if (4u > num2)
+			uint offset = (uint)(int)((nint)_Ptr - (int)rawBlock);
+			if (4u > offset)
 			{
 				_invalid_parameter_noinfo_noreturn();
 			}
-			if (num2 > 35u)
+			if (offset > 35u)
 			{
 				_invalid_parameter_noinfo_noreturn();
 			}
-			_Ptr = (void*)num;
+			_Ptr = (void*)rawBlock;
 		}
 		delete(_Ptr);
 	}
@@ -473,11 +473,11 @@ internal partial class ModuleFunctions
 
 	internal unsafe static uint ClampSize(std.String* self, uint _Off, uint _Size)
 	{
-		uint num = (uint)(*(int*)((nint)self + 16)) - _Off;
+		uint available = (uint)(*(int*)((nint)self + 16)) - _Off;
 		uint result;
-		if (_Size > num)
+		if (_Size > available)
 		{
-			result = num;
+			result = available;
 		}
 		else
 		{
@@ -730,10 +730,10 @@ internal partial class ModuleFunctions
 	{
 		if ((uint)(*(int*)((nint)_Right + 20)) < 16u)
 		{
-			uint num = (uint)(*(int*)((nint)_Right + 16) + 1);
-			if (num != 0u)
+			uint byteCount = (uint)(*(int*)((nint)_Right + 16) + 1);
+			if (byteCount != 0u)
 			{
-				memmove(self, _Right, num);
+				memmove(self, _Right, byteCount);
 			}
 		}
 		else
@@ -969,22 +969,22 @@ internal partial class ModuleFunctions
 
 	internal unsafe static std.String* Assign(std.String* self, sbyte* _Ptr)
 	{
-		uint num;
+		uint length;
 		if (*_Ptr == 0)
 		{
-			num = 0u;
+			length = 0u;
 		}
 		else
 		{
-			sbyte* value = _Ptr;
+			sbyte* end = _Ptr;
 			do
 			{
-				value = (sbyte*)((nint)value + 1);
+				end = (sbyte*)((nint)end + 1);
 			}
-			while (*value != 0);
-			num = (uint)(int)((nint)value - (nint)_Ptr);
+			while (*end != 0);
+			length = (uint)(int)((nint)end - (nint)_Ptr);
 		}
-		return Assign(self, _Ptr, num);
+		return Assign(self, _Ptr, length);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -992,9 +992,9 @@ internal partial class ModuleFunctions
 	{
 		if (_Ptr != null)
 		{
-			uint num = (uint)(*(int*)((nint)self + 20));
+			uint capacity = (uint)(*(int*)((nint)self + 20));
 			sbyte* ptr;
-			if (16u <= num)
+			if (16u <= capacity)
 			{
 				ptr = *(sbyte**)self;
 			}
@@ -1005,7 +1005,7 @@ internal partial class ModuleFunctions
 			if ((nuint)_Ptr >= (nuint)ptr)
 			{
 				sbyte* ptr2;
-				if (16u <= num)
+				if (16u <= capacity)
 				{
 					ptr2 = *(sbyte**)self;
 				}
@@ -1428,21 +1428,21 @@ internal partial class ModuleFunctions
 
 	internal unsafe static std.HeaderEntry* MoveHeaders(std.HeaderEntry* _First, std.HeaderEntry* _Last, std.HeaderEntry* _Dest)
 	{
-		std.HeaderEntry* ptr = _Dest;
-		std.HeaderEntry* ptr2 = _First;
+		std.HeaderEntry* dest = _Dest;
+		std.HeaderEntry* source = _First;
 		if (_First != _Last)
 		{
-			int num = (int)((nint)_First - (nint)_Dest);
+			int sourceOffset = (int)((nint)_First - (nint)_Dest);
 			do
 			{
-				AssignIfDifferent((std.String*)ptr, (std.String*)ptr2);
-				AssignIfDifferent((std.String*)((nint)ptr + 24), (std.String*)((nint)ptr + num + 24));
-				ptr = (std.HeaderEntry*)((nint)ptr + 48);
-				ptr2 = (std.HeaderEntry*)((nint)ptr2 + 48);
+				AssignIfDifferent((std.String*)dest, (std.String*)source);
+				AssignIfDifferent((std.String*)((nint)dest + 24), (std.String*)((nint)dest + sourceOffset + 24));
+				dest = (std.HeaderEntry*)((nint)dest + 48);
+				source = (std.HeaderEntry*)((nint)source + 48);
 			}
-			while (ptr2 != _Last);
+			while (source != _Last);
 		}
-		return ptr;
+		return dest;
 	}
 
 	internal unsafe static std.HeaderEntry* UninitializedMoveHeaders(std.HeaderVector* self, std.HeaderEntry* _First, std.HeaderEntry* _Last, std.HeaderEntry* _Ptr)
@@ -1880,10 +1880,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseResponsePtr(std.ResponsePtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -1894,19 +1894,19 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseRequestPtr(std.RequestPtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
 	internal unsafe static void ReleaseResponseInterfacePtr(std.ResponseInterfacePtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -1919,10 +1919,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseRequestInterfacePtr(std.RequestInterfacePtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -1935,10 +1935,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseResponsePtrBase(std.ResponsePtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -1949,10 +1949,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseResponseInterfacePtrBase(std.ResponseInterfacePtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -1965,10 +1965,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseRequestPtrBase(std.RequestPtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -1979,10 +1979,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseRequestInterfacePtrBase(std.RequestInterfacePtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2136,11 +2136,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static uint CalculateGrowth(std.HeaderVector* self, uint _Count)
 	{
-		uint num = (uint)((*(int*)((nint)self + 8) - *(int*)self) / 48);
-		uint num2 = num >> 1;
-		uint num3 = ((89478485u - num2 >= num) ? (num2 + num) : 0u);
-		uint num4 = ((num3 < _Count) ? _Count : num3);
-		return num4;
+		uint oldCapacity = (uint)((*(int*)((nint)self + 8) - *(int*)self) / 48);
+		uint half = oldCapacity >> 1;
+		uint geometric = ((89478485u - half >= oldCapacity) ? (half + oldCapacity) : 0u);
+		return (geometric < _Count) ? _Count : geometric;
 	}
 
 	internal unsafe static uint UnusedHeaderCapacity(std.HeaderVector* self)
@@ -2150,24 +2149,24 @@ internal partial class ModuleFunctions
 
 	internal unsafe static sbyte* UIntToChars(sbyte* _RNext, uint _UVal)
 	{
-		uint num = _UVal;
+		uint remaining = _UVal;
 		do
 		{
 			_RNext = (sbyte*)((nint)_RNext - 1);
-			uint num2 = num / 10u;
-			*_RNext = (sbyte)((int)num - (int)num2 * 10 + 48);
-			num = num2;
+			uint quotient = remaining / 10u;
+			*_RNext = (sbyte)((int)remaining - (int)quotient * 10 + 48);
+			remaining = quotient;
 		}
-		while (num != 0u);
+		while (remaining != 0u);
 		return _RNext;
 	}
 
 	internal unsafe static void ResetRequestPtr(std.RequestPtr* self, Sage.Mtd.Native.Internal.HttpRequestMessage* _Px, std._Ref_count_base* _Rx)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Rx;
 		*(Sage.Mtd.Native.Internal.HttpRequestMessage**)self = _Px;
@@ -2189,10 +2188,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetResponsePtr(std.ResponsePtr* self, Sage.Mtd.Native.Internal.HttpResponseMessage* _Px, std._Ref_count_base* _Rx)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Rx;
 		*(Sage.Mtd.Native.Internal.HttpResponseMessage**)self = _Px;
@@ -2242,10 +2241,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetResponsePtrBase(std.ResponsePtrBase* self, Sage.Mtd.Native.Internal.HttpResponseMessage* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Internal.HttpResponseMessage**)self = _Other_ptr;
@@ -2253,10 +2252,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetRequestPtrBase(std.RequestPtrBase* self, Sage.Mtd.Native.Internal.HttpRequestMessage* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Internal.HttpRequestMessage**)self = _Other_ptr;
@@ -2454,19 +2453,19 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseSubmissionDateProviderPtr(std.SubmissionDateProviderPtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
 	internal unsafe static void ReleaseSubmissionDateProviderPtrBase(std.SubmissionDateProviderPtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2509,10 +2508,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetSubmissionDateProviderPtr(std.SubmissionDateProviderPtr* self, Sage.Mtd.Native.SubmissionDateProvider* _Px, std._Ref_count_base* _Rx)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Rx;
 		*(Sage.Mtd.Native.SubmissionDateProvider**)self = _Px;
@@ -2525,10 +2524,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetSubmissionDateProviderPtrBase(std.SubmissionDateProviderPtrBase* self, Sage.Mtd.Native.SubmissionDateProvider* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.SubmissionDateProvider**)self = _Other_ptr;
@@ -2597,10 +2596,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseHttpLoggerPtr(std.HttpLoggerPtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2620,10 +2619,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseGoogleAnalyticsPtr(std.GoogleAnalyticsPtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2643,10 +2642,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseKeyProviderPtr(std.KeyProviderPtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2666,10 +2665,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseSubmissionDateProviderInterfacePtr(std.SubmissionDateProviderInterfacePtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2689,10 +2688,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseExecutionIdProviderPtr(std.ExecutionIdProviderPtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2712,10 +2711,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseRequestIdProviderPtr(std.RequestIdProviderPtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2735,10 +2734,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseSessionIdStoragePtr(std.SessionIdStoragePtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2758,10 +2757,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseSessionIdProviderPtr(std.SessionIdProviderPtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2781,10 +2780,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseHeaderProviderPtr(std.HeaderProviderPtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2799,10 +2798,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseBaseUriProviderPtr(std.BaseUriProviderPtr* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2827,10 +2826,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseHttpLoggerPtrBase(std.HttpLoggerPtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2848,10 +2847,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseGoogleAnalyticsPtrBase(std.GoogleAnalyticsPtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2869,10 +2868,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseKeyProviderPtrBase(std.KeyProviderPtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2890,10 +2889,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseSubmissionDateProviderInterfacePtrBase(std.SubmissionDateProviderInterfacePtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2911,10 +2910,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseExecutionIdProviderPtrBase(std.ExecutionIdProviderPtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2932,10 +2931,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseRequestIdProviderPtrBase(std.RequestIdProviderPtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2953,10 +2952,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseSessionIdStoragePtrBase(std.SessionIdStoragePtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2974,10 +2973,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseSessionIdProviderPtrBase(std.SessionIdProviderPtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -2995,10 +2994,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseHeaderProviderPtrBase(std.HeaderProviderPtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -3016,10 +3015,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ReleaseBaseUriProviderPtrBase(std.BaseUriProviderPtrBase* self)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 	}
 
@@ -3032,10 +3031,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetHttpLoggerPtrBase(std.HttpLoggerPtrBase* self, Sage.Mtd.Native.Interfaces.IHttpLogger* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Interfaces.IHttpLogger**)self = _Other_ptr;
@@ -3043,10 +3042,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetGoogleAnalyticsPtrBase(std.GoogleAnalyticsPtrBase* self, Sage.Mtd.Native.Interfaces.IGoogleAnalytics* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Interfaces.IGoogleAnalytics**)self = _Other_ptr;
@@ -3054,10 +3053,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetKeyProviderPtrBase(std.KeyProviderPtrBase* self, Sage.Mtd.Native.Interfaces.IKeyProvider* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Interfaces.IKeyProvider**)self = _Other_ptr;
@@ -3065,10 +3064,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetSubmissionDateProviderInterfacePtrBase(std.SubmissionDateProviderInterfacePtrBase* self, Sage.Mtd.Native.Interfaces.ISubmissionDateProvider* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Interfaces.ISubmissionDateProvider**)self = _Other_ptr;
@@ -3076,10 +3075,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetExecutionIdProviderPtrBase(std.ExecutionIdProviderPtrBase* self, Sage.Mtd.Native.Interfaces.IExecutionIdProvider* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Interfaces.IExecutionIdProvider**)self = _Other_ptr;
@@ -3087,10 +3086,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetRequestIdProviderPtrBase(std.RequestIdProviderPtrBase* self, Sage.Mtd.Native.Interfaces.IRequestIdProvider* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Interfaces.IRequestIdProvider**)self = _Other_ptr;
@@ -3098,10 +3097,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetSessionIdStoragePtrBase(std.SessionIdStoragePtrBase* self, Sage.Mtd.Native.Interfaces.ISessionIdStorage* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Interfaces.ISessionIdStorage**)self = _Other_ptr;
@@ -3109,10 +3108,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetSessionIdProviderPtrBase(std.SessionIdProviderPtrBase* self, Sage.Mtd.Native.Interfaces.ISessionIdProvider* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Interfaces.ISessionIdProvider**)self = _Other_ptr;
@@ -3120,10 +3119,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetHeaderProviderPtrBase(std.HeaderProviderPtrBase* self, Sage.Mtd.Native.Interfaces.IHeaderProvider* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Interfaces.IHeaderProvider**)self = _Other_ptr;
@@ -3131,10 +3130,10 @@ internal partial class ModuleFunctions
 
 	internal unsafe static void ResetBaseUriProviderPtrBase(std.BaseUriProviderPtrBase* self, Sage.Mtd.Native.Interfaces.IBaseUriProvider* _Other_ptr, std._Ref_count_base* _Other_rep)
 	{
-		uint num = (uint)(*(int*)((nint)self + 4));
-		if (num != 0u)
+		uint controlBlock = (uint)(*(int*)((nint)self + 4));
+		if (controlBlock != 0u)
 		{
-			DecrementReferences((std._Ref_count_base*)num);
+			DecrementReferences((std._Ref_count_base*)controlBlock);
 		}
 		*(std._Ref_count_base**)((nint)self + 4) = _Other_rep;
 		*(Sage.Mtd.Native.Interfaces.IBaseUriProvider**)self = _Other_ptr;
@@ -3513,9 +3512,9 @@ internal partial class ModuleFunctions
 	[SecurityCritical]
 	internal unsafe static GcRootString* SetGcRootString(GcRootString* self, string value)
 	{
-		IntPtr value2 = new IntPtr(*(int*)self);
-		GCHandle gCHandle = GCHandle.FromIntPtr(value2);
-		gCHandle.Target = value;
+		IntPtr handlePointer = new IntPtr(*(int*)self);
+		GCHandle handle = GCHandle.FromIntPtr(handlePointer);
+		handle.Target = value;
 		return self;
 	}
 
