@@ -754,7 +754,7 @@ namespace InstallerUI.ViewModels
                                     var BuildPatchTargetsVersion = this.engine.VersionVariables["SpecificBuildTarget"];
                                     if (_model.UpdatingFrom != BuildPatchTargetsVersion)
                                     {
-                                        this.LogEvent($"This update only applies to {BuildPatchTargetsVersion.ToString()}.");
+                                        this.LogEvent($"This update only applies to {BuildPatchTargetsVersion}.");
                                         _model.ErrorString = $"Before installing v{_model.Version.Major}.{_model.Version.Minor}, you must first install v{BuildPatchTargetsVersion.Major}.{BuildPatchTargetsVersion.Minor}";
                                         _model.ShowFailedHyperlink = false;
                                         _model.ShowPriorUpdateLink = true;
@@ -769,8 +769,8 @@ namespace InstallerUI.ViewModels
                                         && this.engine.StringVariables["CurrentDataService"] == "1"
                                         && this.engine.StringVariables["CurrentAccounts"] != "1")
                                     {
-                                        this.LogEvent($"Client Only update. Not for data service only installations.");
-                                        _model.ErrorString = $"This update only applies to client installations. This machine is using a data service only installation and does not require this update";
+                                        this.LogEvent("Client Only update. Not for data service only installations.");
+                                        _model.ErrorString = "This update only applies to client installations. This machine is using a data service only installation and does not require this update";
                                         _model.ShowFailedHyperlink = false;
                                         bNoErrors = false;
                                     }
@@ -917,7 +917,7 @@ namespace InstallerUI.ViewModels
                                     // system-check view model in place of its results.
                                     SystemCheckerViewModel v = _container.GetExport<SystemCheckerViewModel>().Value;
                                     List<SystemCheckMessage> messageList = new List<SystemCheckMessage>();
-                                    messageList.Add(new SystemCheckerHarness.SystemCheckMessage(SystemCheckMessage.SysCheckMessageType.Warning, "Unable to verify if your system meets the minium requirments to run this software."));
+                                    messageList.Add(new SystemCheckMessage(SystemCheckMessage.SysCheckMessageType.Warning, "Unable to verify if your system meets the minium requirments to run this software."));
                                     v.Messages = messageList;
                                     ViewModel = v;
                                 }
