@@ -166,11 +166,11 @@ namespace InstallerUi.Util
             try
             {
                 this.FindPreviousInstalledLanguagePackages();
-                var previousInstalledLanguageProductCode = "";
-                bool isSupportPushButton;
-                this._oldInstallerInstalled = this.FindPreviousOldInstaller(out previousInstalledLanguageProductCode, out isSupportPushButton);
-                this.Version10Installed = isSupportPushButton;
-                LogEvent($"This version installed previous: {this._oldInstallerInstalled}, productId: {previousInstalledLanguageProductCode}");
+                var oldInstallerProductCode = "";
+                bool version10Installed;
+                this._oldInstallerInstalled = this.FindPreviousOldInstaller(out oldInstallerProductCode, out version10Installed);
+                this.Version10Installed = version10Installed;
+                LogEvent($"This version installed previous: {this._oldInstallerInstalled}, productId: {oldInstallerProductCode}");
 
                 ProductStatusInfo productStatus;
                 foreach (var item in this._bootstrapperApplicationData.Data.Packages)
