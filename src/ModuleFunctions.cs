@@ -1518,7 +1518,7 @@ internal partial class ModuleFunctions
 		return true;
 	}
 
-	internal unsafe static std.HeaderEntry* CopyHeaderRange(std.HeaderEntry* _First, std.HeaderEntry* _Last, std.HeaderEntry* _Dest, std._General_ptr_iterator_tag __unnamed003)
+	internal unsafe static std.HeaderEntry* CopyHeaderRange(std.HeaderEntry* _First, std.HeaderEntry* _Last, std.HeaderEntry* _Dest, std._General_ptr_iterator_tag tag)
 	{
 		if (_First != _Last)
 		{
@@ -1539,7 +1539,7 @@ internal partial class ModuleFunctions
 		return _Arg;
 	}
 
-	internal unsafe static std.HeaderVectorPair* InitHeaderVectorPairFrom(std.HeaderVectorPair* self, std._One_then_variadic_args_t __unnamed000, std.HeaderAllocator* _Val1)
+	internal unsafe static std.HeaderVectorPair* InitHeaderVectorPairFrom(std.HeaderVectorPair* self, std._One_then_variadic_args_t tag, std.HeaderAllocator* _Val1)
 	{
 		*(int*)self = 0;
 		*(int*)((nint)self + 4) = 0;
@@ -1556,7 +1556,7 @@ internal partial class ModuleFunctions
 	{
 	}
 
-	internal unsafe static void DestroyHeaderRangeTagged(std.HeaderEntry* _First, std.HeaderEntry* _Last, std.HeaderAllocator* _Al, std.FalseTag __unnamed003)
+	internal unsafe static void DestroyHeaderRangeTagged(std.HeaderEntry* _First, std.HeaderEntry* _Last, std.HeaderAllocator* _Al, std.FalseTag tag)
 	{
 		if (_First != _Last)
 		{
@@ -2120,7 +2120,7 @@ internal partial class ModuleFunctions
 		return (byte)result != 0;
 	}
 
-	internal unsafe static void TakeHeaderVector(std.HeaderVector* self, std.HeaderVector* _Right, std.TrueTag __unnamed001)
+	internal unsafe static void TakeHeaderVector(std.HeaderVector* self, std.HeaderVector* _Right, std.TrueTag tag)
 	{
 		*(int*)self = *(int*)_Right;
 		*(int*)((nint)self + 4) = *(int*)((nint)_Right + 4);
@@ -2412,7 +2412,7 @@ internal partial class ModuleFunctions
 		return *(sbyte**)self;
 	}
 
-	internal unsafe static void PropagateAllocatorOnMove(std.CharAllocator* _Left, std.CharAllocator* _Right, std.TrueTag __unnamed002)
+	internal unsafe static void PropagateAllocatorOnMove(std.CharAllocator* _Left, std.CharAllocator* _Right, std.TrueTag tag)
 	{
 	}
 
