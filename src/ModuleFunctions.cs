@@ -93,11 +93,11 @@ internal partial class ModuleFunctions
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal unsafe static extern void delete(void* p0, uint p1);
+	internal unsafe static extern void delete(void* ptr, uint size);
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal unsafe static extern void delete(void* p0);
+	internal unsafe static extern void delete(void* ptr);
 
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -107,12 +107,12 @@ internal partial class ModuleFunctions
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
-	internal unsafe static extern void ThrowLengthError(sbyte* p0);
+	internal unsafe static extern void ThrowLengthError(sbyte* message);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
-	internal unsafe static extern void ThrowOutOfRange(sbyte* p0);
+	internal unsafe static extern void ThrowOutOfRange(sbyte* message);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
@@ -126,7 +126,7 @@ internal partial class ModuleFunctions
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal unsafe static extern void* @new(uint p0);
+	internal unsafe static extern void* @new(uint size);
 
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
@@ -136,11 +136,11 @@ internal partial class ModuleFunctions
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal unsafe static extern void* memmove(void* p0, void* p1, uint p2);
+	internal unsafe static extern void* memmove(void* destination, void* source, uint count);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	internal unsafe static extern void FreeArray(void* p0, uint p1);
+	internal unsafe static extern void FreeArray(void* ptr, uint size);
 
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
@@ -150,35 +150,35 @@ internal partial class ModuleFunctions
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal unsafe static extern int WideCharToMultiByte(uint p0, uint p1, char* p2, int p3, sbyte* p4, int p5, sbyte* p6, int* p7);
+	internal unsafe static extern int WideCharToMultiByte(uint codePage, uint flags, char* wideChars, int wideCharCount, sbyte* multiBytes, int multiByteCount, sbyte* defaultChar, int* usedDefaultChar);
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
-	internal unsafe static extern void* AllocateArray(uint p0);
+	internal unsafe static extern void* AllocateArray(uint size);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
-	internal unsafe static extern void FreeArray(void* p0);
+	internal unsafe static extern void FreeArray(void* ptr);
 
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	internal unsafe static extern HDC__* GetDC(HWND__* p0);
+	internal unsafe static extern HDC__* GetDC(HWND__* window);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern int GetSystemMetrics(int p0);
+	internal static extern int GetSystemMetrics(int index);
 
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
-	internal unsafe static extern int GetDeviceCaps(HDC__* p0, int p1);
+	internal unsafe static extern int GetDeviceCaps(HDC__* deviceContext, int index);
 
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
-	internal unsafe static extern int ReleaseDC(HWND__* p0, HDC__* p1);
+	internal unsafe static extern int ReleaseDC(HWND__* window, HDC__* deviceContext);
 
 	[MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.Unmanaged)]
 	[SuppressUnmanagedCodeSecurity]
@@ -192,7 +192,7 @@ internal partial class ModuleFunctions
 	[MethodImpl(MethodImplOptions.Unmanaged)]
 	[DllImport("", EntryPoint = "", CallingConvention = CallingConvention.StdCall, SetLastError = true)]
 	[SuppressUnmanagedCodeSecurity]
-	internal static extern void Sleep(uint p0);
+	internal static extern void Sleep(uint milliseconds);
 
 	[SuppressUnmanagedCodeSecurity]
 	[MethodImpl(MethodImplOptions.Unmanaged)]
